@@ -35,6 +35,6 @@ public class UIManager : MonoBehaviour
     }
     public void HidePickupPrompt()
     {
-
+        pickupUI.enabled = false;
     }
 }
