@@ -117,6 +117,7 @@ public static class Level
         NetworkClient.active = true;
         me.GetComponent<playerMovement>().hasAuthority = true;
         me.GetComponent<mouseLook>().hasAuthority = true;
+        me.GetComponent<UIManager>().hasAuthority = true;
     }
 
     // One line of input: a count of frames, then the axes and buttons held during them.

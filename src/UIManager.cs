@@ -1,7 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Mirror;
 
-public class UIManager : MonoBehaviour
+public class UIManager : NetworkBehaviour
 {
     Text healthUI;
     Text ammoUI;
@@ -14,13 +15,15 @@ public class UIManager : MonoBehaviour
       ammoUI = GameObject.Find("Canvas").transform.Find("AmmoCount").GetComponent<Text>();
       pickupUI = GameObject.Find("Canvas").transform.Find("PickupText").GetComponent<Text>();
       playerHealth = GetComponent<Shootable>();
-      weaponScript = gameObject.transform.Find("Main Camera").GetComponent<weaponManager>();
+      weaponScript = Camera.main.GetComponent<weaponManager>();
     }
 
     // Update is called once per frame
     void Update()
     {
-        // Hidden every frame; Pickup re-enables it each frame a player stays in range, so the
+        if (!hasAuthority)
+            return;
+        // Hidden every frame; Pickup re-enables it each frame this player stays in range, so the
         // prompt disappears as soon as no pickup calls ShowPickupPrompt.
         pickupUI.enabled = false;
         healthUI.text = "" + playerHealth.GetHealth();
@@ -30,11 +33,15 @@ public class UIManager : MonoBehaviour
     }
     public void ShowPickupPrompt(string name)
     {
+        if (!hasAuthority)
+            return;
         pickupUI.text = "PRESS F TO PICKUP " + name;
         pickupUI.enabled = true;
     }
     public void HidePickupPrompt()
     {
+        if (!hasAuthority)
+            return;
         pickupUI.enabled = false;
     }
 }

@@ -193,7 +193,7 @@ public class playerMovement : NetworkBehaviour
                 momentum = orientation.right;
                 
             }
-            controller.Move(momentum * moveSpeed * moveModifier * Time.deltaTime);
+            CmdMove(momentum * moveSpeed * moveModifier * Time.deltaTime);
             StopWallRun();
 
         }

@@ -100,6 +100,7 @@ public class weaponManager : MonoBehaviour
         if (weapons[0].TryGetComponent<Unarmed>(out _))
         {
             Debug.Log("First Slot is EMPTY");
+            Destroy(weapons[0]);
             weapons[0] = Instantiate(prefab, transform);
             selected = 0;
             SelectWeapon();
@@ -109,6 +110,7 @@ public class weaponManager : MonoBehaviour
             if (weapons[1].TryGetComponent<Unarmed>(out _))
             {
                 Debug.Log("Second Slot is EMPTY");
+                Destroy(weapons[1]);
                 weapons[1] = Instantiate(prefab, transform);
                 selected = 1;
                 SelectWeapon();
@@ -116,6 +118,7 @@ public class weaponManager : MonoBehaviour
             else
             {
                 DropWeapon();
+                Destroy(weapons[selected]);
                 weapons[selected] = Instantiate(prefab, transform);
             }
 

@@ -232,6 +232,24 @@ public class JobTests
         Assert.False(Level.Hud("PickupText").enabled);
         Play("15 Horizontal=1");
         Assert.False(Level.Hud("PickupText").enabled);
+
+        // Another client's player, hurt and beside the pickup, has no authority and no camera here.
+        Level.Load();
+        GameObject remote = Object.Instantiate(Level.Player, new Vector3(-5, 1, 5), Quaternion.identity);
+        foreach (Mirror.NetworkBehaviour b in Object.FindObjectsOfType<Mirror.NetworkBehaviour>().Where(b => b.gameObject == remote))
+            b.hasAuthority = false;
+        Transform view = remote.transform.Find("Main Camera");
+        view.parent = null;
+        Object.Destroy(view.gameObject);
+        remote.GetComponent<Shootable>().Damage(60f);
+        TextWriter stderr = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { Play("2"); }
+        finally { Console.SetError(stderr); }
+        Assert.Equal("100", Level.HudText("Health"));
+        Assert.False(Level.Hud("PickupText").enabled);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
