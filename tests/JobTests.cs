@@ -22,6 +22,17 @@ public class JobTests
             Assert.True(Level.Play(line), line);
     }
 
+    // Plays the lines and returns what Debug.Log wrote meanwhile.
+    static string Logged(params string[] lines)
+    {
+        TextWriter stderr = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { Play(lines); }
+        finally { Console.SetError(stderr); }
+        return log.ToString();
+    }
+
     static Vector3 Position => Level.Player.transform.position;
     static string Ammo => Level.HudText("AmmoCount");
     static string Hand => Level.InHand().GetType().Name;
@@ -242,24 +253,15 @@ public class JobTests
         view.parent = null;
         Object.Destroy(view.gameObject);
         remote.GetComponent<Shootable>().Damage(60f);
-        TextWriter stderr = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        try { Play("2"); }
-        finally { Console.SetError(stderr); }
+        string log = Logged("2");
         Assert.Equal("100", Level.HudText("Health"));
         Assert.False(Level.Hud("PickupText").enabled);
-        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.DoesNotContain("Exception", log);
     }
 
     [Fact]
     public void RightMouseButtonCallsSecondaryUse()
     {
-        TextWriter stderr = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        try { Play("1", "1 Mouse1"); }
-        finally { Console.SetError(stderr); }
-        Assert.Contains("Pistol secondary use!", log.ToString());
+        Assert.Contains("Pistol secondary use!", Logged("1", "1 Mouse1"));
     }
 }
