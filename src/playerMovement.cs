@@ -127,36 +127,36 @@ public class playerMovement : NetworkBehaviour
             Vector3 wall = GetClosestWall();
             Vector3 left = new Vector3(-wall.z, wall.y, wall.x);
             Vector3 right = new Vector3(wall.z, wall.y, -wall.x);
-            Vector3 broject = new Vector3(0, 0, 0);
+            Vector3 wallRunDir = new Vector3(0, 0, 0);
             
             if (Vector3.Distance(left,orientation.forward) < 1.15f)
             {
-                broject = left;
+                wallRunDir = left;
             }
             else
             {
                 if (Vector3.Distance(right, orientation.forward) < 1.15f)
                 {
-                    broject = right;
+                    wallRunDir = right;
                 }
                 else
                 {
                     if (Vector3.Distance(left, lastWallDir) < Vector3.Distance(right, lastWallDir))
                     {
-                        broject = left;
+                        wallRunDir = left;
                     }
                     else
                     {
-                        broject = right;
+                        wallRunDir = right;
                     }
                 }
             }
             velocity.y += wallRunGravity * Time.deltaTime;
-            movedistance += broject * moveSpeed * moveModifier * Time.deltaTime;
+            movedistance += wallRunDir * moveSpeed * moveModifier * Time.deltaTime;
             movedistance += velocity * Time.deltaTime;
             //move towards wall
             movedistance += wall * ((moveSpeed * moveModifier) / 2) * Time.deltaTime;
-            lastWallDir = broject;
+            lastWallDir = wallRunDir;
         }
         CmdMove(movedistance);
     }
