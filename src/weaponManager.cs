@@ -8,10 +8,10 @@ public class weaponManager : MonoBehaviour
     public GameObject unarmedPrefab;
     void Start()
     {
-        foreach(GameObject i in weapons)
+        foreach(GameObject weapon in weapons)
         {
             
-            Destroy(i);
+            Destroy(weapon);
         }
         weapons[0] = Instantiate(prefabs[0], transform);
         weapons[1] = Instantiate(prefabs[1], transform);
