@@ -20,7 +20,7 @@ public class Pickup : MonoBehaviour
         {
             if(col.gameObject.tag == "Player")
             {
-                col.gameObject.GetComponent<UIManager>().ShowPickupPrompt("" + pickupItem.gameObject.name);
+                col.gameObject.GetComponent<UIManager>().ShowPickupPrompt(pickupItem.name);
                 if(Input.GetButtonDown("F"))
                 {
                     Debug.Log(col.gameObject);
